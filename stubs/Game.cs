@@ -1,13 +1,9 @@
-// Stand-in for the game's classes that the mod reads and patches; the game itself is not on this machine.
-// The engine calls Avatar.LateUpdate and InteractionManager.Start; the mod's postfixes run after them.
+// Stand-in for the game's classes that the mod reads and patches; the engine calls LateUpdate and Start.
 using UnityEngine;
 
 namespace Il2CppScheduleOne.AvatarFramework
 {
-    public class Avatar : MonoBehaviour
-    {
-        private void LateUpdate() { }
-    }
+    public class Avatar : MonoBehaviour { private void LateUpdate() { } }
 }
 
 namespace Il2CppScheduleOne.NPCs
@@ -22,15 +18,11 @@ namespace Il2CppScheduleOne.PlayerScripts
 
 namespace Il2CppScheduleOne.Interaction
 {
-    public class InteractableObject : MonoBehaviour
-    {
-        public bool LimitInteractionAngle = true;
-    }
+    public class InteractableObject : MonoBehaviour { public bool LimitInteractionAngle = true; }
 
     public class InteractionManager : MonoBehaviour
     {
         public LayerMask interaction_SearchMask;
-
         private void Start() { }
     }
 }

@@ -1,29 +1,16 @@
 // Stand-in for MelonLoader, the mod loader this machine lacks: just the calls the mod makes.
-using System;
 using System.Reflection;
 
 namespace MelonLoader
 {
-    [AttributeUsage(AttributeTargets.Assembly)]
-    public sealed class MelonInfoAttribute : Attribute
+    public sealed class MelonInfoAttribute(Type type, string name, string version, string author, string downloadLink) : Attribute
     {
-        public MelonInfoAttribute(Type type, string name, string version, string author, string downloadLink)
-        {
-            SystemType = type;
-            Name = name;
-            Version = version;
-        }
-
-        public Type SystemType { get; }
-        public string Name { get; }
-        public string Version { get; }
+        public Type SystemType => type;
+        public string Name => name;
+        public string Version => version;
     }
 
-    [AttributeUsage(AttributeTargets.Assembly)]
-    public sealed class MelonGameAttribute : Attribute
-    {
-        public MelonGameAttribute(string developer, string name) { }
-    }
+    public sealed class MelonGameAttribute(string developer, string name) : Attribute;
 
     public abstract class MelonMod
     {

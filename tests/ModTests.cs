@@ -1,7 +1,3 @@
-using System;
-using System.IO;
-using System.Linq;
-using System.Reflection;
 using HarmonyLib;
 using Il2CppScheduleOne.AvatarFramework;
 using Il2CppScheduleOne.Interaction;
@@ -11,51 +7,40 @@ using NPCInteract360;
 using UnityEngine;
 using Xunit;
 
-// The loader's part: the mod is made and initialized once, which applies its patches.
-public class LoadedMod
+// These tests share the mod's static state. As the loader does, OnInitializeMelon applies the patches once.
+public class ModTests
 {
-    public readonly Core Core = new();
-    public readonly string Log;
+    static readonly StringWriter output = new();
+    static readonly Core mod = new();
+    static readonly string initLog = Logged(mod.OnInitializeMelon);
 
-    public LoadedMod() => Log = Capture(Core.OnInitializeMelon);
-
-    public static string Capture(Action act)
+    static string Logged(Action act)
     {
-        var was = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { act(); } finally { Console.SetOut(was); }
-        return log.ToString().TrimEnd();
-    }
-}
-
-public class ModTests(LoadedMod mod) : IClassFixture<LoadedMod>
-{
-    // The engine calls LateUpdate and Start by name.
-    static void Call(object target, string method) =>
-        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
-
-    static GameObject Child(GameObject root, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.parent = root.transform;
-        return child;
+        Console.SetOut(output);
+        act();
+        var log = output.ToString().TrimEnd();
+        output.GetStringBuilder().Clear();
+        return log;
     }
 
-    static Avatar Root<T>() where T : Component, new()
+    // The engine calls the private LateUpdate and Start by name.
+    static void Call(object target, string method) => AccessTools.Method(target.GetType(), method).Invoke(target, null);
+
+    static string Frame(params Avatar[] avatars)
     {
-        var root = new GameObject("Root");
-        root.AddComponent<T>();
-        return Child(root, "Avatar").AddComponent<Avatar>();
+        foreach (var avatar in avatars) Call(avatar, "LateUpdate");
+        return Logged(mod.OnLateUpdate);
     }
 
-    static T Add<T>(Avatar avatar, string name) where T : Component, new() =>
-        Child(avatar.transform.root.gameObject, name).AddComponent<T>();
+    static T Add<T>(Component parent, string name) where T : Component, new() =>
+        new GameObject(name) { transform = { parent = parent.transform } }.AddComponent<T>();
+
+    static Avatar Root<T>() where T : Component, new() => Add<Avatar>(new GameObject("Root").AddComponent<T>(), "Avatar");
 
     [Fact]
     public void LoadLogsVersionAndAppliesPatches()
     {
-        Assert.Equal("[NPCInteract360_IL2Cpp] Mod Initialized. Version 1.1.1", mod.Log);
+        Assert.Equal("[NPCInteract360_IL2Cpp] Mod Initialized. Version 1.1.1", initLog);
         Assert.Equal(["LateUpdate", "Start"], Harmony.GetAllPatchedMethods().Select(method => method.Name).Order());
     }
 
@@ -63,23 +48,12 @@ public class ModTests(LoadedMod mod) : IClassFixture<LoadedMod>
     public void LateUpdateFreesNpcsOfNonPlayerRoots()
     {
         Avatar npc = Root<NPC>(), player = Root<Player>(), other = Root<MonoBehaviour>();
-        var capsule = Add<Collider>(npc, "CapsuleCollider");
-        var head = Add<Collider>(npc, "Head");
-        var interaction = Add<InteractableObject>(npc, "INTERACTION");
-        var talk = Add<InteractableObject>(npc, "Talk");
-        var playerInteraction = Add<InteractableObject>(player, "interaction");
-        var otherCapsule = Add<Collider>(other, "CapsuleCollider");
-        var otherInteraction = Add<InteractableObject>(other, "interaction");
-
-        foreach (var avatar in new[] { npc, player, other }) Call(avatar, "LateUpdate");
-
-        Assert.Equal(31, capsule.gameObject.layer);
-        Assert.Equal(0, head.gameObject.layer);
-        Assert.False(interaction.LimitInteractionAngle);
-        Assert.True(talk.LimitInteractionAngle);
-        Assert.True(playerInteraction.LimitInteractionAngle);
-        Assert.Equal(0, otherCapsule.gameObject.layer);
-        Assert.False(otherInteraction.LimitInteractionAngle);
+        var colliders = new[] { Add<Collider>(npc, "CapsuleCollider"), Add<Collider>(npc, "Head"), Add<Collider>(other, "CapsuleCollider") };
+        var interactables = new[] { Add<InteractableObject>(npc, "INTERACTION"), Add<InteractableObject>(npc, "Talk"),
+            Add<InteractableObject>(player, "interaction"), Add<InteractableObject>(other, "interaction") };
+        Frame(npc, player, other);
+        Assert.Equal([31, 0, 0], colliders.Select(collider => collider.gameObject.layer));
+        Assert.Equal([false, true, true, false], interactables.Select(interactable => interactable.LimitInteractionAngle));
     }
 
     [Theory]
@@ -88,7 +62,7 @@ public class ModTests(LoadedMod mod) : IClassFixture<LoadedMod>
     public void StartDropsLayer31FromSearchMask(int mask, int expected)
     {
         var manager = new GameObject("Manager").AddComponent<InteractionManager>();
-        manager.interaction_SearchMask = new LayerMask { value = mask };
+        manager.interaction_SearchMask.value = mask;
         Call(manager, "Start");
         Assert.Equal(expected, manager.interaction_SearchMask.value);
     }
@@ -96,17 +70,10 @@ public class ModTests(LoadedMod mod) : IClassFixture<LoadedMod>
     [Fact]
     public void LateUpdateReportsSceneTotalThenNewRoots()
     {
-        mod.Core.OnSceneWasInitialized(1, "Main");
+        mod.OnSceneWasInitialized(1, "Main");
         var first = Root<NPC>();
-        Call(first, "LateUpdate");
-        Call(Root<NPC>(), "LateUpdate");
-        Assert.Equal("[NPCInteract360_IL2Cpp] 2 NPCs patched.", LoadedMod.Capture(mod.Core.OnLateUpdate));
-
-        Call(first, "LateUpdate");
-        Call(Root<NPC>(), "LateUpdate");
-        Assert.Equal("[NPCInteract360_IL2Cpp] 1 NPC patched.", LoadedMod.Capture(mod.Core.OnLateUpdate));
-
-        Call(first, "LateUpdate");
-        Assert.Equal("", LoadedMod.Capture(mod.Core.OnLateUpdate));
+        Assert.Equal("[NPCInteract360_IL2Cpp] 2 NPCs patched.", Frame(first, Root<NPC>()));
+        Assert.Equal("[NPCInteract360_IL2Cpp] 1 NPC patched.", Frame(first, Root<NPC>()));
+        Assert.Empty(Frame(first));
     }
 }
