@@ -1,5 +1,6 @@
 // The start: does the mod loader's and the game's part for a scene read from standard input.
 using System.Reflection;
+using HarmonyLib;
 using Il2CppScheduleOne.AvatarFramework;
 using Il2CppScheduleOne.Interaction;
 using Il2CppScheduleOne.NPCs;
@@ -54,8 +55,7 @@ foreach (var root in avatars.Select(avatar => avatar.transform.root))
 Console.WriteLine($"search mask: 0x{manager.interaction_SearchMask.value:X8}");
 
 // The engine calls the private Start and LateUpdate by name.
-static void Call(object target, string method) =>
-    target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
+static void Call(object target, string method) => AccessTools.Method(target.GetType(), method).Invoke(target, null);
 
 static T Add<T>(GameObject parent, string name) where T : Component, new() =>
     new GameObject(name) { transform = { parent = parent.transform } }.AddComponent<T>();
