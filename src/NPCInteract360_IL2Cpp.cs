@@ -40,6 +40,7 @@ namespace NPCInteract360
             totalPatches = 0;
             framePatches = 0;
             sceneInitComplete = false;
+            Patch_Avatar_LateUpdate.adjusted.Clear();
         }
 
         public override void OnLateUpdate()
@@ -62,12 +63,12 @@ namespace NPCInteract360
     [HarmonyPatch(typeof(Avatar), "LateUpdate")]
     public static class Patch_Avatar_LateUpdate
     {
-        private static readonly HashSet<Transform> adjusted = new HashSet<Transform>();
+        internal static readonly HashSet<Transform> adjusted = new HashSet<Transform>();
 
         private static void Postfix(Avatar __instance)
         {
             Transform root = __instance.transform?.root;
-            // This runs every LateUpdate, so each root is handled once and then found in the set.
+            // This runs every LateUpdate, so each root is handled once a scene and then found in the set.
             if (root == null || adjusted.Contains(root)) return;
 
             if (root.GetComponentInParent<Player>() != null) return;
