@@ -95,13 +95,8 @@ namespace NPCInteract360
                 string name = interaction.name.ToLowerInvariant();
 
                 // Only objects named exactly "interaction" (any case) lose the angle limit.
-                switch (name)
-                {
-                    case "interaction":
-                        interaction.LimitInteractionAngle = false;
-                        break;
-                    default: continue;
-                }
+                if (name == "interaction")
+                    interaction.LimitInteractionAngle = false;
             }
 
             // Every non-player root is recorded and counted, even one without an NPC or matching
