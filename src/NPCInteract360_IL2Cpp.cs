@@ -74,8 +74,7 @@ namespace NPCInteract360
             if (root.GetComponentInParent<Player>() != null) return;
             bool isNPC = root.GetComponentInChildren<NPC>() != null;
 
-            Collider[] colliders = root.GetComponentsInChildren<Collider>(true);
-            foreach (var col in colliders)
+            foreach (var col in root.GetComponentsInChildren<Collider>(true))
             {
                 var go = col.gameObject;
                 string name = go.name.ToLowerInvariant();
@@ -88,8 +87,7 @@ namespace NPCInteract360
                 }
             }
 
-            var objects = root.GetComponentsInChildren<InteractableObject>(true);
-            foreach (var interaction in objects)
+            foreach (var interaction in root.GetComponentsInChildren<InteractableObject>(true))
             {
                 if (interaction == null) continue;
                 string name = interaction.name.ToLowerInvariant();
@@ -114,12 +112,13 @@ namespace NPCInteract360
     {
         private static void Postfix(InteractionManager __instance)
         {
-            int oldMask = __instance.interaction_SearchMask.value;
             // 1 << 31 is the sign bit, so clearing it keeps every other layer: a mask of -1
             // becomes 0x7FFFFFFF. The interaction search then skips colliders moved to
             // IgnoreNPCLayer.
-            int newMask = oldMask & ~(1 << Core.IgnoreNPCLayer);
-            __instance.interaction_SearchMask = new LayerMask { value = newMask };
+            __instance.interaction_SearchMask = new LayerMask
+            {
+                value = __instance.interaction_SearchMask.value & ~(1 << Core.IgnoreNPCLayer)
+            };
         }
     }
 
